@@ -39,11 +39,11 @@ namespace ConsoleApp5
                             Console.WriteLine("Введите название словаря: ");
                             string newDictionaryName = Console.ReadLine();
                             // An empty name is rejected here before the constructor would throw;
-                            // the break goes back to the menu at once, so the message is cleared
-                            // before it can be read.
+                            // the message waits for a key before the menu clears it.
                             if (string.IsNullOrEmpty(newDictionaryName))
                             {
-                                Console.WriteLine("Название словаря не может быть пустым!");
+                                Console.WriteLine("Название словаря не может быть пустым!\nНажмите любую клавишу для продолжения...");
+                                Console.ReadKey();
                                 break;
 
                             }
@@ -96,11 +96,7 @@ namespace ConsoleApp5
                                 // keeps the rule that every saved word has one.
                                 if (wordSaved)
                                 {
-                                    // AddWord may drop the word as a duplicate while
-                                    // AddWordAndTranslate still appends its line, so the text copy
-                                    // can hold a term that memory does not.
                                     selectedDictionary.AddWord(newWord);
-                                    selectedDictionary.AddWordAndTranslate(newWord);
                                     Console.WriteLine($"Слово '{newWord.Term}' и переводы добавлены в словарь '{selectedDictionary.Name}'. \nНажмите любую клавишу для продолжения...");
                                 }
                                 else
@@ -284,7 +280,7 @@ namespace ConsoleApp5
                             else
                             {
                                 Dictionary selectedDictionary = Dictionary.ChooseDictionary(dictionaries);
-                                Console.WriteLine($"Усли вы уверены, что хотите удалить словарь '{selectedDictionary.Name}', нажмите Enter\nНажмите любую клавишу для отмены... ");
+                                Console.WriteLine($"Если вы уверены, что хотите удалить словарь '{selectedDictionary.Name}', нажмите Enter\nНажмите любую клавишу для отмены... ");
                                 ConsoleKey confirmKey = Console.ReadKey(true).Key;
 
                                 if (confirmKey == ConsoleKey.Enter)

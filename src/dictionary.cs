@@ -23,11 +23,11 @@ namespace ConsoleApp5
         public string Path { get; set; } = @"C:\Users\User\source\repos\экз\экз\dictionaries";
         public List<Word> Words { get; set; } = new List<Word>();
         /// <summary>
-        /// The plain-text copy of a list lives at Path\Name.txt, which is not the file
-        /// CreateDictionary makes under Path\Name\Name.txt; AddWordAndTranslate and the rewrite
-        /// loops write here, and the delete menu removes this path.
+        /// The plain-text copy of a list is the file CreateDictionary makes, Path\Name\Name.txt;
+        /// AddWordAndTranslate and the rewrite loops write here, and the delete menu removes this
+        /// path.
         /// </summary>
-        public string FilePath => System.IO.Path.Combine(Path, Name + ".txt");
+        public string FilePath => System.IO.Path.Combine(Path, Name, Name + ".txt");
         /// <summary>
         /// Every list shares this one favourites file, so favourites added from any list are
         /// appended to the same text file.
@@ -119,17 +119,17 @@ namespace ConsoleApp5
         public void AddWord(Word word)
         {
             // Terms are compared with ordinal, case-sensitive equality, so "Cat" and "cat" count
-            // as different words. A duplicate is dropped silently and the caller is not told.
+            // as different words. A duplicate is dropped silently and the caller is not told; only
+            // a stored word gets its line in the text copy.
             if (!Words.Exists(w => w.Term == word.Term))
             {
                 Words.Add(word);
+                AddWordAndTranslate(word);
             }
         }
 
         /// <summary>
         /// Appends one "term - t1,t2" line to the text copy; the file is created if it is missing.
-        /// The line is written whether or not AddWord accepted the word, so the text copy can hold
-        /// a term twice while Words holds it once.
         /// </summary>
         public void AddWordAndTranslate(Word word)
         {
@@ -587,12 +587,11 @@ namespace ConsoleApp5
 
         /// <summary>
         /// Adds two rows after the words: favourites at Words.Count and "back" at Words.Count+1.
-        /// Callers must let the cursor reach Count+1. This method clears the screen itself, so any
-        /// heading printed before the call is lost.
+        /// Callers must let the cursor reach Count+1. It does not clear the screen, so the heading
+        /// printed before the call stays visible.
         /// </summary>
         public void DrawWordsMenuWithOptions(int selectedIndex)
         {
-            Console.Clear();
             for (int i = 0; i < Words.Count; i++)
             {
                 
@@ -632,12 +631,11 @@ namespace ConsoleApp5
         }
 
         /// <summary>
-        /// Clears the screen, so the heading printed by the caller just before is wiped; the "back"
-        /// row is at index word.Translations.Count.
+        /// Does not clear the screen, so the heading printed by the caller just before stays; the
+        /// "back" row is at index word.Translations.Count.
         /// </summary>
         private void DrawTranslationsMenu(Word word, int selectedIndex)
         {
-            Console.Clear();
             for (int i = 0; i < word.Translations.Count; i++)
             {
                 if (i == selectedIndex)
