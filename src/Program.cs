@@ -285,12 +285,16 @@ namespace ConsoleApp5
 
                                 if (confirmKey == ConsoleKey.Enter)
                                 {
-                                    // The list is removed from memory before the file is deleted
-                                    // and the JSON saved. File.Delete does not throw for a missing
-                                    // file, but the folder made by CreateDictionary is not removed
-                                    // here.
+                                    // The list is removed from memory before its file and the
+                                    // folder made by CreateDictionary are deleted and the JSON
+                                    // saved. A list of the same name shares that folder, so it
+                                    // stays while such a list is left.
                                     dictionaries.Remove(selectedDictionary);
                                     File.Delete(selectedDictionary.FilePath);
+                                    if (!dictionaries.Exists(d => d.Name == selectedDictionary.Name))
+                                    {
+                                        Directory.Delete(Path.Combine(selectedDictionary.Path, selectedDictionary.Name));
+                                    }
                                     Dictionary.SaveDictionaries(dictionaries);
                                     Console.WriteLine("Словарь удалён. Нажмите любую клавишу для продолжения...");
                                 }
