@@ -688,8 +688,8 @@ namespace ConsoleApp5
         }
 
         /// <summary>
-        /// Shows the shared favourites file, which is read again on each pass. The loop repeats
-        /// until Escape, so other keys only redraw the screen.
+        /// Shows this list's lines of the shared favourites file, which is read again on each pass.
+        /// The loop repeats until Escape, so other keys only redraw the screen.
         /// </summary>
         public void ViewFavouriteWords()
         {
@@ -700,9 +700,10 @@ namespace ConsoleApp5
 
                 if (File.Exists(FavouritesPath))
                 {
-                    // ReadAllLines gives an empty array for an empty file, which is reported as
-                    // "no favourites" instead of printing nothing.
-                    string[] favouriteWords = File.ReadAllLines(FavouritesPath);
+                    // Other lists' favourites share the file, so only lines whose term is among
+                    // this list's FavouritesWords are kept; none left is reported as "no
+                    // favourites" instead of printing nothing.
+                    string[] favouriteWords = File.ReadAllLines(FavouritesPath).Where(line => FavouritesWords.Exists(w => line.StartsWith(w.Term + " - "))).ToArray();
                     if (favouriteWords.Length == 0)
                     {
                         Console.WriteLine("Избранные слова отсутствуют.");

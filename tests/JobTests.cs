@@ -171,7 +171,7 @@ namespace ConsoleApp5.Tests
         }
 
         [Fact]
-        public void ViewFavourites_ShowsFileLines_EscapeReturnsToMenu()
+        public void ViewFavourites_ShowsThisListsLines_EscapeReturnsToMenu()
         {
             Directory.CreateDirectory(Path.GetDirectoryName(FavouritesFile));
             File.WriteAllText(FavouritesFile, "owl - сова\nfox - лиса\n");
@@ -179,11 +179,15 @@ namespace ConsoleApp5.Tests
             CreateList(terminal, "animals");
             AddWord(terminal, "cat", "кот");
 
+            terminal.Choose("добавить в избранное", "Выберите словарь");
+            terminal.Press(Enter, "> cat");
+            terminal.Press(Enter, "добавлено в избранное");
+            terminal.Send(AnyKey);
+
             terminal.Choose("найти перевод слова", "Выберите словарь");
             terminal.Press(Enter, "> cat");
             terminal.Press(Down, "> Просмотр избранного");
-            terminal.Press(Enter, "Избранные слова в словаре 'animals'");
-            terminal.Expect("owl - сова\r\nfox - лиса");
+            terminal.Press(Enter, "Избранные слова в словаре 'animals':\r\ncat - кот\r\nНажмите Escape");
             terminal.Press(AnyKey, "Нажмите Escape для возврата назад");
             terminal.Press(Escape, "> найти перевод слова");
         }
