@@ -96,8 +96,12 @@ namespace ConsoleApp5
                                 // keeps the rule that every saved word has one.
                                 if (wordSaved)
                                 {
+                                    // AddWord drops a term the list already has, so the message
+                                    // says whether the word was stored.
                                     selectedDictionary.AddWord(newWord);
-                                    Console.WriteLine($"Слово '{newWord.Term}' и переводы добавлены в словарь '{selectedDictionary.Name}'. \nНажмите любую клавишу для продолжения...");
+                                    Console.WriteLine(selectedDictionary.Words.Contains(newWord)
+                                        ? $"Слово '{newWord.Term}' и переводы добавлены в словарь '{selectedDictionary.Name}'. \nНажмите любую клавишу для продолжения..."
+                                        : $"Слово '{newWord.Term}' уже находится в словаре '{selectedDictionary.Name}'. Слово не сохранено. \nНажмите любую клавишу для продолжения...");
                                 }
                                 else
                                 {

@@ -119,8 +119,8 @@ namespace ConsoleApp5
         public void AddWord(Word word)
         {
             // Terms are compared with ordinal, case-sensitive equality, so "Cat" and "cat" count
-            // as different words. A duplicate is dropped silently and the caller is not told; only
-            // a stored word gets its line in the text copy.
+            // as different words. A duplicate is dropped here, and the menu looks in Words to see
+            // whether the word was stored; only a stored word gets its line in the text copy.
             if (!Words.Exists(w => w.Term == word.Term))
             {
                 Words.Add(word);

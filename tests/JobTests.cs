@@ -63,14 +63,19 @@ namespace ConsoleApp5.Tests
         }
 
         [Fact]
-        public void AddWord_WritesOneLineToTextCopy_SkipsRepeatsAndWordsWithoutTranslation()
+        public void AddWord_WritesOneLineToTextCopy_ReportsRepeatsAndSkipsWordsWithoutTranslation()
         {
             using var terminal = new Terminal(dir);
             terminal.Choose("добавить слово и перевод", "Не найдено ни одного словаря");
             terminal.Send(AnyKey);
             CreateList(terminal, "animals");
             AddWord(terminal, "cat", "кот", "кот", "кошка");
-            AddWord(terminal, "cat", "киса");
+            terminal.Choose("добавить слово и перевод", "Выберите словарь");
+            terminal.Press(Enter, "Введите слово");
+            terminal.Press("cat" + Enter, "Введите перевод");
+            terminal.Press("киса" + Enter, "Введите перевод");
+            terminal.Press(Enter, "Слово 'cat' уже находится в словаре 'animals'. Слово не сохранено.");
+            terminal.Send(AnyKey);
             terminal.Choose("добавить слово и перевод", "Выберите словарь");
             terminal.Press(Enter, "Введите слово");
             terminal.Press("dog" + Enter, "Введите перевод");
