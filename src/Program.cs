@@ -122,18 +122,18 @@ namespace ConsoleApp5
                             {
                                 Dictionary selectedDictionary = Dictionary.ChooseDictionary(dictionaries);
                                 Console.Clear();
-                                string[] list1 = new string[] { "изменить слово", "изменить перевод", "назад" };
-                                int index1 = 0;
+                                string[] editOptions = new string[] { "изменить слово", "изменить перевод", "назад" };
+                                int editIndex = 0;
                                 while (true)
                                 {
-                                    Dictionary.DrawMenu(list1, index1);
+                                    Dictionary.DrawMenu(editOptions, editIndex);
 
-                                    ConsoleKey secondkeyPressed = Console.ReadKey(true).Key;
+                                    ConsoleKey submenuKeyPressed = Console.ReadKey(true).Key;
 
-                                    if (secondkeyPressed == ConsoleKey.Enter)
+                                    if (submenuKeyPressed == ConsoleKey.Enter)
                                     {
                                         Console.Clear();
-                                        switch (index1)
+                                        switch (editIndex)
                                         {
                                             case 0:
                                                 selectedDictionary.UpdateWord();
@@ -149,13 +149,13 @@ namespace ConsoleApp5
                                         break;
 
                                     }
-                                    else if (secondkeyPressed == ConsoleKey.UpArrow)
+                                    else if (submenuKeyPressed == ConsoleKey.UpArrow)
                                     {
-                                        index1 = Math.Max(0, index1 - 1);
+                                        editIndex = Math.Max(0, editIndex - 1);
                                     }
-                                    else if (secondkeyPressed == ConsoleKey.DownArrow)
+                                    else if (submenuKeyPressed == ConsoleKey.DownArrow)
                                     {
-                                        index1 = Math.Min(list1.Length - 1, index1 + 1);
+                                        editIndex = Math.Min(editOptions.Length - 1, editIndex + 1);
                                     }
                                 }
                                 // Saved after any submenu choice, including "back", so the JSON
@@ -174,18 +174,18 @@ namespace ConsoleApp5
                             {
                                 Dictionary selectedDictionary = Dictionary.ChooseDictionary(dictionaries);
                                 Console.Clear();
-                                string[] list2 = new string[] { "удалить слово", "удалить перевод", "назад" };
-                                int index2 = 0;
+                                string[] deleteOptions = new string[] { "удалить слово", "удалить перевод", "назад" };
+                                int deleteIndex = 0;
                                 while (true)
                                 {
-                                    Dictionary.DrawMenu(list2, index2);
+                                    Dictionary.DrawMenu(deleteOptions, deleteIndex);
 
-                                    ConsoleKey secondkeyPressed = Console.ReadKey(true).Key;
+                                    ConsoleKey submenuKeyPressed = Console.ReadKey(true).Key;
 
-                                    if (secondkeyPressed == ConsoleKey.Enter)
+                                    if (submenuKeyPressed == ConsoleKey.Enter)
                                     {
                                         Console.Clear();
-                                        switch (index2)
+                                        switch (deleteIndex)
                                         {
                                             case 0:
                                                 selectedDictionary.DeleteWord();
@@ -200,13 +200,13 @@ namespace ConsoleApp5
                                         break;
 
                                     }
-                                    else if (secondkeyPressed == ConsoleKey.UpArrow)
+                                    else if (submenuKeyPressed == ConsoleKey.UpArrow)
                                     {
-                                        index2 = Math.Max(0, index2 - 1);
+                                        deleteIndex = Math.Max(0, deleteIndex - 1);
                                     }
-                                    else if (secondkeyPressed == ConsoleKey.DownArrow)
+                                    else if (submenuKeyPressed == ConsoleKey.DownArrow)
                                     {
-                                        index2 = Math.Min(list2.Length - 1, index2 + 1);
+                                        deleteIndex = Math.Min(deleteOptions.Length - 1, deleteIndex + 1);
                                     }
                                 }
                                 Dictionary.SaveDictionaries(dictionaries);
@@ -240,9 +240,9 @@ namespace ConsoleApp5
                                     Console.WriteLine($"Выберите слово для просмотра переводов в словаре '{selectedDictionary.Name}':");
                                     selectedDictionary.DrawWordsMenuWithOptions(selectedIndex);
 
-                                    ConsoleKey keyPressed1 = Console.ReadKey(true).Key;
+                                    ConsoleKey wordKeyPressed = Console.ReadKey(true).Key;
 
-                                    if (keyPressed1 == ConsoleKey.Enter)
+                                    if (wordKeyPressed == ConsoleKey.Enter)
                                     {
                                         // Index Count is the favourites row and Count+1 is "back";
                                         // both must be handled before Words[selectedIndex] is
@@ -262,11 +262,11 @@ namespace ConsoleApp5
                                         selectedDictionary.ViewDictionaries(dictionaries, selectedWord, 0);
                                         break;
                                     }
-                                    else if (keyPressed1 == ConsoleKey.UpArrow)
+                                    else if (wordKeyPressed == ConsoleKey.UpArrow)
                                     {
                                         selectedIndex = Math.Max(0, selectedIndex - 1);
                                     }
-                                    else if (keyPressed1 == ConsoleKey.DownArrow)
+                                    else if (wordKeyPressed == ConsoleKey.DownArrow)
                                     {
                                         // The bound is Count+1 because DrawWordsMenuWithOptions
                                         // adds two rows after the words.
@@ -335,9 +335,9 @@ namespace ConsoleApp5
                                     Console.WriteLine($"Выберите слово для добавления в избранное из словаря '{selectedDictionary.Name}':");
                                     selectedDictionary.DrawWordsMenu(selectedIndex);
 
-                                    ConsoleKey AddFKeyPressed = Console.ReadKey(true).Key;
+                                    ConsoleKey favouriteKeyPressed = Console.ReadKey(true).Key;
 
-                                    if (AddFKeyPressed == ConsoleKey.Enter)
+                                    if (favouriteKeyPressed == ConsoleKey.Enter)
                                     {
                                         if (selectedIndex == selectedDictionary.Words.Count)
                                         {
@@ -370,11 +370,11 @@ namespace ConsoleApp5
 
                                         break;
                                     }
-                                    else if (AddFKeyPressed == ConsoleKey.UpArrow)
+                                    else if (favouriteKeyPressed == ConsoleKey.UpArrow)
                                     {
                                         selectedIndex = Math.Max(0, selectedIndex - 1);
                                     }
-                                    else if (AddFKeyPressed == ConsoleKey.DownArrow)
+                                    else if (favouriteKeyPressed == ConsoleKey.DownArrow)
                                     {
                                         selectedIndex = Math.Min(selectedDictionary.Words.Count, selectedIndex + 1);
                                     }
