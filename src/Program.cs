@@ -71,7 +71,7 @@ namespace ConsoleApp5
                                 Word newWord = new Word(newWordTerm);
 
                                 
-                                bool wordSaved = false;
+                                bool translationAdded = false;
 
                                 Console.Clear();
                                 while (true)
@@ -87,14 +87,14 @@ namespace ConsoleApp5
                                         break;
                                     }
                                     newWord.AddTranslation(newTranslation);
-                                    wordSaved = true;
+                                    translationAdded = true;
                                     Console.WriteLine($"Перевод '{newTranslation}' добавлен в словарь.");
                                 }
 
                                 
                                 // A word is stored only if it got at least one translation, which
                                 // keeps the rule that every saved word has one.
-                                if (wordSaved)
+                                if (translationAdded)
                                 {
                                     // AddWord drops a term the list already has, so the message
                                     // says whether the word was stored.
@@ -259,7 +259,7 @@ namespace ConsoleApp5
                                         }
 
                                         Word selectedWord = selectedDictionary.Words[selectedIndex];
-                                        selectedDictionary.ViewDictionaries(dictionaries, selectedWord, 0);
+                                        selectedDictionary.ViewTranslations(dictionaries, selectedWord, 0);
                                         break;
                                     }
                                     else if (wordKeyPressed == ConsoleKey.UpArrow)

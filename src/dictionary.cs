@@ -666,7 +666,7 @@ namespace ConsoleApp5
         /// Only the word's own translations are printed, numbered from 1. The dictionaries and
         /// selectedIndex parameters are not read.
         /// </summary>
-        public void ViewDictionaries(List<Dictionary> dictionaries, Word word, int selectedIndex)
+        public void ViewTranslations(List<Dictionary> dictionaries, Word word, int selectedIndex)
         {
             Console.Clear();
             Console.WriteLine($"Переводы для слова '{word.Term}' в словаре:");
