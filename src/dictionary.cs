@@ -63,10 +63,9 @@ namespace ConsoleApp5
             // CreateDirectory does nothing if the folder already exists, so creating a list under
             // an existing name does not fail here.
             Directory.CreateDirectory(directoryPath);
-            string filePath = System.IO.Path.Combine(directoryPath, Name + ".txt");
             // File.Create truncates an existing file of the same name and returns an open stream;
             // Close releases the handle so later writers can open the file.
-            File.Create(filePath).Close();
+            File.Create(FilePath).Close();
             Console.WriteLine($"Словарь '{Name}' создан.\nНажмите любую клавишу для продолжения...");
             Console.ReadKey();
         }
@@ -164,8 +163,7 @@ namespace ConsoleApp5
                 };
                 // Deserialize returns null for a file that contains only the JSON literal null,
                 // and callers use the result without a null check.
-                List<Dictionary> dictionaries = JsonSerializer.Deserialize<List<Dictionary>>(json, options);
-                return dictionaries;
+                return JsonSerializer.Deserialize<List<Dictionary>>(json, options);
             }
             else
             {
